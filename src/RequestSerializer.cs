@@ -1,0 +1,61 @@
+using System;
+using System.Buffers;
+using MessagePack;
+using Ri.Rpc.Managed.Internal;
+using Ri.Serialization;
+
+namespace Ri.Rpc.Managed;
+
+internal class RequestSerializer : IRequestSerializer {
+    private RemoteProxy _proxy;
+    private int _methodId;
+    private ByteBufferWriter _parameterWriter;
+
+    public RequestSerializer(int methodId, RemoteProxy proxy) {
+        _proxy = proxy;
+        _methodId = methodId;
+        _parameterWriter = new ByteBufferWriter(100);
+    }
+
+    /// <summary>
+    /// The passed writer must wrap this instance's buffer from GetBufferWriter; flushing it first
+    /// ensures every parameter byte is in that buffer before sending.
+    /// </summary>
+    public ISerializedResponse SendRequest(ref MessagePackWriter parameterWriter) {
+        parameterWriter.Flush();
+
+        _proxy.SendRequest(_parameterWriter.GetReadOnlyMemory(), out ReadOnlyMemory<byte> response);
+        var reader = new MessagePackReader(response);
+
+        // The reply starts with a CallMethodResponse header; a null header here would fail on the
+        // ErrorCode read.
+        RpcObjectsSerializer.Deserialize(ref reader, out CallMethodResponse r);
+        // Result payload begins right after the header, so the slice starts at reader.Consumed.
+        var reqRes = new SerializedResponse(response.Slice((int)reader.Consumed));
+
+        switch (r.ErrorCode) {
+            //Not exceptions
+            case RpcErrorCode.Success:
+                return reqRes;
+
+            //Exceptions
+            case RpcErrorCode.InvalidMethodId:
+                throw new RpcException(r.ErrorCode, $"Invalid method id '{_methodId}'");
+            case RpcErrorCode.InvalidGroupId:
+                // These messages show the method id, since the group id is not held here.
+                throw new RpcException(r.ErrorCode, $"Invalid group id '{_methodId}'");
+            case RpcErrorCode.InvalidMethodSignature:
+                throw new RpcException(r.ErrorCode, $"Invalid method signature '{_methodId}'");
+            case RpcErrorCode.RemoteException:
+                throw new RpcRemoteException(r.ErrorText);
+            case RpcErrorCode.InvalidData:
+                throw new RpcException(r.ErrorCode, r.ErrorText);
+            default:
+                throw new RpcException(r.ErrorCode, $"Unknown response error code '{r.ErrorCode}'");
+        }
+    }
+
+    public IBufferWriter<byte> GetBufferWriter() {
+        return _parameterWriter;
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Ri.Rpc.Managed;
+
+/// <summary>
+/// Hands out cached proxies that share one transport.
+/// </summary>
+public class RpcRemoteCore : IRpcRemoteCore {
+    private IRpcCoreTransport _transport;
+
+    public RpcRemoteCore(IRpcCoreTransport transport) {
+        _transport = transport;
+    }
+
+    /// <summary>
+    /// Every proxy handed out so far is marked orphan, then the cache is replaced so later requests
+    /// get fresh connected proxies.
+    /// </summary>
+    public void Disconnect() {
+        lock (this._groupProxyDictionary) {
+            foreach (KeyValuePair<Guid, Dictionary<Guid, RemoteProxy>> kvp in this._groupProxyDictionary) {
+                foreach (KeyValuePair<Guid, RemoteProxy> kvp2 in kvp.Value) {
+                    kvp2.Value.Disconnect();
+                }
+            }
+
+            // Replacing the object that is being locked means a caller waiting on the old
+            // dictionary may lock it and then use the new one.
+            this._groupProxyDictionary = new Dictionary<Guid, Dictionary<Guid, RemoteProxy>>();
+        }
+    }
+
+    /// <summary>
+    /// Repeated calls with the same ids return the same proxy instance until Disconnect.
+    /// </summary>
+    public IInterfaceProxy GetRemoteProxy(Guid groupGuid, Guid interfaceGuid) {
+        lock (_groupProxyDictionary) {
+            if (!_groupProxyDictionary.TryGetValue(groupGuid, out Dictionary<Guid, RemoteProxy> interfaceDictionary)) {
+                interfaceDictionary = new Dictionary<Guid, RemoteProxy>();
+                _groupProxyDictionary.Add(groupGuid, interfaceDictionary);
+            }
+
+            if (!interfaceDictionary.TryGetValue(interfaceGuid, out RemoteProxy proxy)) {
+                proxy = new RemoteProxy(groupGuid, interfaceGuid, _transport);
+                interfaceDictionary.Add(interfaceGuid, proxy);
+            }
+
+            return proxy;
+        }
+    }
+
+    private Dictionary<Guid, Dictionary<Guid, RemoteProxy>> _groupProxyDictionary = new Dictionary<Guid, Dictionary<Guid, RemoteProxy>>();
+}
