@@ -13,7 +13,7 @@ public class RpcException : Exception {
     }
 
 
-    private RpcErrorCode RpcErrorCode { get; }
+    public RpcErrorCode RpcErrorCode { get; }
 }
 
 public class RpcRemoteException : RpcException {
