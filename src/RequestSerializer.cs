@@ -42,8 +42,7 @@ internal class RequestSerializer : IRequestSerializer {
             case RpcErrorCode.InvalidMethodId:
                 throw new RpcException(r.ErrorCode, $"Invalid method id '{_methodId}'");
             case RpcErrorCode.InvalidGroupId:
-                // These messages show the method id, since the group id is not held here.
-                throw new RpcException(r.ErrorCode, $"Invalid group id '{_methodId}'");
+                throw new RpcException(r.ErrorCode, $"Invalid group id '{_proxy.GroupId}'");
             case RpcErrorCode.InvalidMethodSignature:
                 throw new RpcException(r.ErrorCode, $"Invalid method signature '{_methodId}'");
             case RpcErrorCode.RemoteException:

@@ -70,13 +70,14 @@ public class RpcCore : IRpcCoreTransport, IRpcCore {
             }
         }
         catch (Exception e) {
+            // Drop whatever the stub wrote before throwing, so the error header stands alone.
+            buffer = new ByteBufferWriter(100);
+            writer = new MessagePackWriter(buffer);
             response = new CallMethodResponse();
             response.ErrorCode = RpcErrorCode.InvalidData;
             response.ErrorText = e.Message;
         }
 
-        // If the stub already wrote partial output before throwing, the error header is appended
-        // after those bytes.
         if (response != null) {
             RpcObjectsSerializer.Serialize(ref writer, response);
         }
