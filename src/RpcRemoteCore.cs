@@ -15,7 +15,7 @@ public class RpcRemoteCore : IRpcRemoteCore {
     }
 
     /// <summary>
-    /// Every proxy handed out so far is marked orphan, then the cache is replaced so later requests
+    /// Every proxy handed out so far is marked orphan, then the cache is emptied so later requests
     /// get fresh connected proxies.
     /// </summary>
     public void Disconnect() {
@@ -26,9 +26,7 @@ public class RpcRemoteCore : IRpcRemoteCore {
                 }
             }
 
-            // Replacing the object that is being locked means a caller waiting on the old
-            // dictionary may lock it and then use the new one.
-            this._groupProxyDictionary = new Dictionary<Guid, Dictionary<Guid, RemoteProxy>>();
+            this._groupProxyDictionary.Clear();
         }
     }
 
