@@ -37,7 +37,7 @@ public class RpcCallTests {
 
     [Fact]
     public void ServerErrorsAnswerInvalidGroupIdAndInvalidData() {
-        Register(new TestStub((int methodId, ref MessagePackReader reader, ref MessagePackWriter writer) => {
+        _core.RegisterGlobalStub(_groupId, new TestStub((int methodId, ref MessagePackReader reader, ref MessagePackWriter writer) => {
             TestStub.Reply(ref writer, RpcErrorCode.Success);
             throw new InvalidOperationException("stub failed");
         }));
