@@ -1,5 +1,4 @@
 using System;
-using System.Buffers;
 using MessagePack;
 
 namespace Ri.Rpc.Managed;

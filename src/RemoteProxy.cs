@@ -1,5 +1,4 @@
 using System;
-using Ri.Serialization;
 
 namespace Ri.Rpc.Managed;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using MessagePack;
 using Ri.Rpc.Managed.Internal;
 using Ri.Serialization;

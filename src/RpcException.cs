@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace Ri.Rpc.Managed;
 
@@ -11,7 +10,6 @@ public class RpcException : Exception {
     public RpcException(RpcErrorCode error, string text) : base(text) {
         this.RpcErrorCode = error;
     }
-
 
     public RpcErrorCode RpcErrorCode { get; }
 }
