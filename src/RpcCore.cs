@@ -58,7 +58,7 @@ public class RpcCore : IRpcCoreTransport, IRpcCore {
             var reader = new MessagePackReader(input);
 
             RpcObjectsSerializer.Deserialize(ref reader, out CallMethodRequest req);
-            IInterfaceStub stub = this.TryGetStub(req.GroupId, req.InterfaceId);
+            IInterfaceStub stub = TryGetStub(req.GroupId, req.InterfaceId);
             // An unknown group and an unknown interface both report InvalidGroupId.
             if (stub == null) {
                 response = new CallMethodResponse();

@@ -18,14 +18,14 @@ public class RpcRemoteCore : IRpcRemoteCore {
     /// get fresh connected proxies.
     /// </summary>
     public void Disconnect() {
-        lock (this._groupProxyDictionary) {
-            foreach (KeyValuePair<Guid, Dictionary<Guid, RemoteProxy>> kvp in this._groupProxyDictionary) {
+        lock (_groupProxyDictionary) {
+            foreach (KeyValuePair<Guid, Dictionary<Guid, RemoteProxy>> kvp in _groupProxyDictionary) {
                 foreach (KeyValuePair<Guid, RemoteProxy> kvp2 in kvp.Value) {
                     kvp2.Value.Disconnect();
                 }
             }
 
-            this._groupProxyDictionary.Clear();
+            _groupProxyDictionary.Clear();
         }
     }
 
