@@ -9,12 +9,12 @@ namespace Ri.Rpc.Managed;
 internal class RequestSerializer : IRequestSerializer {
     private RemoteProxy _proxy;
     private int _methodId;
-    private ByteBufferWriter _parameterWriter;
+    private ByteBufferWriter _parameterBuffer;
 
     public RequestSerializer(int methodId, RemoteProxy proxy) {
         _proxy = proxy;
         _methodId = methodId;
-        _parameterWriter = new ByteBufferWriter(100);
+        _parameterBuffer = new ByteBufferWriter(100);
     }
 
     /// <summary>
@@ -24,37 +24,37 @@ internal class RequestSerializer : IRequestSerializer {
     public ISerializedResponse SendRequest(ref MessagePackWriter parameterWriter) {
         parameterWriter.Flush();
 
-        _proxy.SendRequest(_parameterWriter.GetReadOnlyMemory(), out ReadOnlyMemory<byte> response);
+        _proxy.SendRequest(_parameterBuffer.GetReadOnlyMemory(), out ReadOnlyMemory<byte> response);
         var reader = new MessagePackReader(response);
 
         // The reply starts with a CallMethodResponse header; a null header here would fail on the
         // ErrorCode read.
-        RpcObjectsSerializer.Deserialize(ref reader, out CallMethodResponse r);
+        RpcObjectsSerializer.Deserialize(ref reader, out CallMethodResponse header);
         // Result payload begins right after the header, so the slice starts at reader.Consumed.
-        var reqRes = new SerializedResponse(response.Slice((int)reader.Consumed));
+        var result = new SerializedResponse(response.Slice((int)reader.Consumed));
 
-        switch (r.ErrorCode) {
+        switch (header.ErrorCode) {
             //Not exceptions
             case RpcErrorCode.Success:
-                return reqRes;
+                return result;
 
             //Exceptions
             case RpcErrorCode.InvalidMethodId:
-                throw new RpcException(r.ErrorCode, $"Invalid method id '{_methodId}'");
+                throw new RpcException(header.ErrorCode, $"Invalid method id '{_methodId}'");
             case RpcErrorCode.InvalidGroupId:
-                throw new RpcException(r.ErrorCode, $"Invalid group id '{_proxy.GroupId}'");
+                throw new RpcException(header.ErrorCode, $"Invalid group id '{_proxy.GroupId}'");
             case RpcErrorCode.InvalidMethodSignature:
-                throw new RpcException(r.ErrorCode, $"Invalid method signature '{_methodId}'");
+                throw new RpcException(header.ErrorCode, $"Invalid method signature '{_methodId}'");
             case RpcErrorCode.RemoteException:
-                throw new RpcRemoteException(r.ErrorText);
+                throw new RpcRemoteException(header.ErrorText);
             case RpcErrorCode.InvalidData:
-                throw new RpcException(r.ErrorCode, r.ErrorText);
+                throw new RpcException(header.ErrorCode, header.ErrorText);
             default:
-                throw new RpcException(r.ErrorCode, $"Unknown response error code '{r.ErrorCode}'");
+                throw new RpcException(header.ErrorCode, $"Unknown response error code '{header.ErrorCode}'");
         }
     }
 
     public IBufferWriter<byte> GetBufferWriter() {
-        return _parameterWriter;
+        return _parameterBuffer;
     }
 }

@@ -94,8 +94,8 @@ public class RpcCore : IRpcCoreTransport, IRpcCore {
                 return null;
             }
 
-            if (interfaceDictionary.TryGetValue(interfaceGuid, out IInterfaceStub s)) {
-                return s;
+            if (interfaceDictionary.TryGetValue(interfaceGuid, out IInterfaceStub stub)) {
+                return stub;
             }
         }
 

@@ -19,9 +19,9 @@ public class RpcRemoteCore : IRpcRemoteCore {
     /// </summary>
     public void Disconnect() {
         lock (_groupProxyDictionary) {
-            foreach (KeyValuePair<Guid, Dictionary<Guid, RemoteProxy>> kvp in _groupProxyDictionary) {
-                foreach (KeyValuePair<Guid, RemoteProxy> kvp2 in kvp.Value) {
-                    kvp2.Value.Disconnect();
+            foreach (KeyValuePair<Guid, Dictionary<Guid, RemoteProxy>> groupEntry in _groupProxyDictionary) {
+                foreach (KeyValuePair<Guid, RemoteProxy> proxyEntry in groupEntry.Value) {
+                    proxyEntry.Value.Disconnect();
                 }
             }
 
